@@ -44,10 +44,6 @@ namespace Oracle.ManagedDataAccess.Client
     {
         private readonly NpgsqlCommand _command;
 
-        // An Oracle connection holds several open cursors and a PostgreSQL one doesn't, so the
-        // reader that this command opened is disposed with it.
-        private DbDataReader _reader;
-
         internal OracleCommand(NpgsqlCommand command)
         {
             _command = command;
@@ -71,26 +67,47 @@ namespace Oracle.ManagedDataAccess.Client
 
         public OracleParameterCollection Parameters { get; }
 
+        /// <summary>
+        /// False, the default, binds the parameters by their position and ignores their names.
+        /// </summary>
+        public bool BindByName { get; set; }
+
+        /// <summary>
+        /// The reader holds the connection's cursor until it is disposed: a disposed command
+        /// leaves it open, and PostgreSQL runs no other command on that connection meanwhile.
+        /// </summary>
         public async Task<DbDataReader> ExecuteReaderAsync()
         {
-            _reader = await _command.ExecuteReaderAsync();
-            return _reader;
+            Bind();
+            return await _command.ExecuteReaderAsync();
         }
 
         public Task<object> ExecuteScalarAsync()
         {
+            Bind();
             return _command.ExecuteScalarAsync();
         }
 
         public Task<int> ExecuteNonQueryAsync()
         {
+            Bind();
             return _command.ExecuteNonQueryAsync();
         }
 
         public void Dispose()
         {
-            _reader?.Dispose();
             _command.Dispose();
+        }
+
+        private void Bind()
+        {
+            if (!BindByName)
+            {
+                foreach (NpgsqlParameter parameter in _command.Parameters)
+                {
+                    parameter.ParameterName = "";
+                }
+            }
         }
     }
 

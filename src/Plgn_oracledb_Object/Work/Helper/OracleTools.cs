@@ -29,9 +29,17 @@ namespace Plgn_oracledb_Object.Work.Helper
             }
 
             // Registration happens only after the open succeeds; if the open throws, the
-            // connection is neither stored nor disposed.
+            // connection is disposed and not stored.
             OracleConnection con = new OracleConnection(connection_string);
-            await con.OpenAsync();
+            try
+            {
+                await con.OpenAsync();
+            }
+            catch
+            {
+                con.Dispose();
+                throw;
+            }
             _connectionDict[alias] = con;
             return true;
         }
@@ -106,6 +114,7 @@ namespace Plgn_oracledb_Object.Work.Helper
             {
                 command.CommandText = procedure_name;
                 command.CommandType = CommandType.StoredProcedure;
+                command.BindByName = true;
                 // Pairs are separated by ';'. Any piece without exactly one '=' is silently
                 // skipped, so "a=1;b;c=x=y" binds only a.
                 foreach (string parameter in parameters.Split(';'))
@@ -117,10 +126,12 @@ namespace Plgn_oracledb_Object.Work.Helper
                         command.Parameters.Add(name, (object)value);
                     }
                 }
-                // The reader's result is neither read nor disposed, and true only means the call
+                // The reader's result is not read, only disposed, and true only means the call
                 // did not throw.
-                await command.ExecuteReaderAsync();
-                return true;
+                using (await command.ExecuteReaderAsync())
+                {
+                    return true;
+                }
             }
         }
     }
