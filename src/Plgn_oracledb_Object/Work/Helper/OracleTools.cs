@@ -119,11 +119,11 @@ namespace Plgn_oracledb_Object.Work.Helper
                 // skipped, so "a=1;b;c=x=y" binds only a.
                 foreach (string parameter in parameters.Split(';'))
                 {
-                    string[] pvec = parameter.Split('=');
-                    if (pvec.Length == 2)
+                    string[] pair = parameter.Split('=');
+                    if (pair.Length == 2)
                     {
-                        string name = pvec[0], value = pvec[1];
-                        command.Parameters.Add(name, (object)value);
+                        string name = pair[0], value = pair[1];
+                        command.Parameters.Add(name, value);
                     }
                 }
                 // The reader's result is not read, only disposed, and true only means the call
