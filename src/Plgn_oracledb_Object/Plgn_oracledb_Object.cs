@@ -85,7 +85,7 @@ namespace Plgn_oracledb_Object
                     });
                 case "disconnect":
                     // The disconnect result is discarded and an empty string is always returned.
-                    await Task.Run(async () =>
+                    await Task.Run(() =>
                     {
                         Work.Plgn_oracledb.disconnect(StringObjectConverter.convert_from_string<string>(args["alias"]));
                     });
